@@ -55,6 +55,15 @@ namespace msclr
         GC.KeepAlive(this);
       }
 
+      /// <summary>
+      /// Releases the StringToHGlobalUni copy made by the constructor.
+      /// </summary>
+      private void bau()
+      {
+        Marshal.FreeHGlobal(_ip);
+        _ip = IntPtr.Zero;
+      }
+
       protected virtual void Dispose(bool disposing)
       {
         if (disposing)
