@@ -228,7 +228,7 @@ namespace WpfApp.Services
                     error = xmlManager.getMessage("eGlmWebProductNotExist", "目标版本号不存在。");
                     break;
                 case ManagedGlmResult.eGlmWebProductNotSaleable:
-                    error = xmlManager.getMessage("eGlmWebProductNotExist", "销售商品不存在。");
+                    error = xmlManager.getMessage("eGlmWebProductNotSaleable", "销售商品不存在。");
                     break;
                 case ManagedGlmResult.eGlmWebAlreadyNewVersion:
                     error = xmlManager.getMessage("eGlmWebAlreadyNewVersion", "已是新版本。");

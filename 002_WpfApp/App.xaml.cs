@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WpfApp
+{
+    public partial class App : Application
+    {
+    }
+}

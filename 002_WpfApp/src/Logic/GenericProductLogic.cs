@@ -1,0 +1,8 @@
+using WpfApp.Mvvm;
+
+namespace WpfApp.Logic
+{
+    public class GenericProductLogic : ViewModelBase
+    {
+    }
+}

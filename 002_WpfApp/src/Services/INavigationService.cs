@@ -1,0 +1,7 @@
+namespace WpfApp.Services
+{
+    public interface INavigationService
+    {
+        void OpenUrl(string url);
+    }
+}

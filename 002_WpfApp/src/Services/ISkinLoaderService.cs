@@ -1,0 +1,7 @@
+namespace WpfApp.Services
+{
+    public interface ISkinLoaderService
+    {
+        object LoadSkin(string skinRelativePath, object dataContext);
+    }
+}
