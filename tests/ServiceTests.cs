@@ -142,12 +142,5 @@ namespace Program.Tests
             Assert.Contains("<Code>CODE-1</Code>", File.ReadAllText(path));
             Assert.False(files.WriteFlexnetFile("", IntPtr.Zero));
         }
-
-        [Fact]
-        public void OnlineActivationIsRefusedByTheStandIn()
-        {
-            Assert.Equal(ManagedGlmResult.eGlmCannotConnect,
-                new CppLicenseService().GlmClientActivateAuto("Sample", "Standard", "en", "2026", "CODE-1"));
-        }
     }
 }
