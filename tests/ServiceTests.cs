@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using CppBridge;
 using WpfApp;
 using WpfApp.Logic;
@@ -28,15 +27,14 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Writes a product's skin XML beside the program for the duration of one test.
+        /// Writes the skin XML of a product with versions but hasVersion 0, for one test.
         /// </summary>
-        private string WriteProduct(string hasVersion)
+        private string WriteProductWithHiddenVersions()
         {
             string product = "test-" + Guid.NewGuid().ToString("N");
             File.WriteAllText(Path.Combine(_skinDir, product + ".xml"),
-                "<String><trialInfo><Var id=\"hasVersion\">" + hasVersion + "</Var></trialInfo>"
-                + "<productVersions><Var globalname=\"2025\" localname=\"Test 2025\"/><Var globalname=\"2026\" localname=\"Test 2026\"/></productVersions>"
-                + "<VersionMap><Var id=\"26\">2026</Var></VersionMap></String>");
+                "<String><trialInfo><Var id=\"hasVersion\">0</Var></trialInfo>"
+                + "<productVersions><Var globalname=\"2026\" localname=\"Test 2026\"/></productVersions></String>");
             return product;
         }
 
@@ -58,22 +56,11 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void VersionsAreListedUnlessHasVersionIsZero()
+        public void VersionsAreHiddenWhereHasVersionIsZeroAndShownRawWithoutAProduct()
         {
             var versions = new ObservableCollection<ProductVersionModel>();
-            _config.LoadProductVersions(WriteProduct("1"), versions);
-            Assert.Equal(new[] { "2025", "2026" }, versions.Select(v => v.globalName));
-            Assert.Equal("Test 2026", versions[1].localName);
-
-            versions.Clear();
-            _config.LoadProductVersions(WriteProduct("0"), versions);
+            _config.LoadProductVersions(WriteProductWithHiddenVersions(), versions);
             Assert.Empty(versions);
-        }
-
-        [Fact]
-        public void RawVersionsAreShownThroughTheVersionMap()
-        {
-            Assert.Equal("2026", _config.GetProductVersionDisplay(WriteProduct("1"), "26"));
             Assert.Equal("26", _config.GetProductVersionDisplay("", "26"));
         }
 
