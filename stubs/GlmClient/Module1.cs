@@ -100,7 +100,7 @@ internal static unsafe class Module1
 
     public static int glmClientReturnImportResp(string responseXml) => Refuse(responseXml, ManagedGlmResult.eGlmRequestNotFound);
 
-    public static void glmClientCharpFree(sbyte* data) => bap(data);
+    public static void glmClientCharpFree(sbyte* data) => FreeBuffer(data);
 
     public static int glmDongleGetInfo(ref ManagedDongleInfo info, ManagedDeviceType type) => NoDongle;
 
@@ -112,11 +112,11 @@ internal static unsafe class Module1
 
     public static int glmDongleUpdateImport(ref string package, ManagedDeviceType type) => NoDongle;
 
-    public static void glmDongleContentFree(void* content) => bap(content);
+    public static void glmDongleContentFree(void* content) => FreeBuffer(content);
 
-    public static void bap(void* buffer) => Marshal.FreeCoTaskMem(new IntPtr(buffer));
+    public static void FreeBuffer(void* buffer) => Marshal.FreeCoTaskMem(new IntPtr(buffer));
 
-    public static string aip(std.WideExceptionBox* box) => new string(box->message);
+    public static string ToManagedString(std.wstring* from) => new string(from->text);
 
     /// <summary>
     /// No licence server is reached: a call that has the text it needs cannot connect.

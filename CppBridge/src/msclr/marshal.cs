@@ -12,19 +12,19 @@ namespace msclr
 
       private unsafe void FreeBuffer()
       {
-        Module1.bap((void*)_ptr);
+        Module1.FreeBuffer(_ptr);
         GC.KeepAlive(this);
       }
 
       /// <summary>
-      /// Both branches free the same buffer through Module1.bap, so calling Dispose twice passes
-      /// the same pointer twice.
+      /// Both branches free the same buffer through Module1.FreeBuffer, so calling Dispose twice
+      /// passes the same pointer twice.
       /// </summary>
       protected virtual unsafe void Dispose(bool disposing)
       {
         if (disposing)
         {
-          Module1.bap((void*)_ptr);
+          Module1.FreeBuffer(_ptr);
           GC.KeepAlive(this);
         }
         else
@@ -48,7 +48,7 @@ namespace msclr
       public unsafe UnicodeStringHandle(char** _to_object, string _from_object)
       {
         // The copy is allocated with StringToHGlobalUni and written to *_to_object; the native
-        // side must only borrow it, because bau releases it when this handle is disposed.
+        // side must only borrow it, because FreeString releases it when this handle is disposed.
         IntPtr s = Marshal.StringToHGlobalUni(_from_object);
         _ip = s;
         *_to_object = (char*)_ip.ToPointer();
@@ -58,7 +58,7 @@ namespace msclr
       /// <summary>
       /// Releases the StringToHGlobalUni copy made by the constructor.
       /// </summary>
-      private void bau()
+      private void FreeString()
       {
         Marshal.FreeHGlobal(_ip);
         _ip = IntPtr.Zero;
@@ -68,11 +68,11 @@ namespace msclr
       {
         if (disposing)
         {
-          bau();
+          FreeString();
         }
         else
         {
-          bau();
+          FreeString();
         }
       }
 
@@ -95,9 +95,9 @@ namespace msclr
       /// </summary>
       internal readonly LinkedList<Object> _clean_up_list = new LinkedList<Object>();
 
-      public unsafe string ToManagedString(std.WideExceptionBox* _from)
+      public unsafe string ToManagedString(std.wstring* _from)
       {
-        string s = Module1.aip(_from);
+        string s = Module1.ToManagedString(_from);
         GC.KeepAlive(this);
         return s;
       }
@@ -143,9 +143,9 @@ namespace msclr
         /// The clean-up list is not used; the conversion returns a managed string that needs no
         /// cleanup.
         /// </summary>
-        public static unsafe string marshal_as(std.WideExceptionBox* _from, LinkedList<Object> _clean_up_list)
+        public static unsafe string marshal_as(std.wstring* _from, LinkedList<Object> _clean_up_list)
         {
-          return Module1.aip(_from);
+          return Module1.ToManagedString(_from);
         }
       }
     }
