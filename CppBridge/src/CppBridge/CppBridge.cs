@@ -1,5 +1,5 @@
-using global::System;
-using global::System.Collections.Generic;
+using System;
+using System.Collections.Generic;
 
 namespace CppBridge
 {

@@ -49,8 +49,7 @@ namespace msclr
       {
         // The copy is allocated with StringToHGlobalUni and written to *_to_object; the native
         // side must only borrow it, because FreeString releases it when this handle is disposed.
-        IntPtr s = Marshal.StringToHGlobalUni(_from_object);
-        _ip = s;
+        _ip = Marshal.StringToHGlobalUni(_from_object);
         *_to_object = (char*)_ip.ToPointer();
         GC.KeepAlive(this);
       }
